@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Values start at 1, so a default of 0 is not a named mode.
+/// </summary>
+public enum ControlMode
+{
+    simple = 1,
+    touch,
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+	/// <summary>
+	/// Shapes available for drawing editor gizmos.
+	/// </summary>
+	public enum GizmoShape {
+		Cube,
+		Sphere,
+	}
