@@ -132,7 +132,7 @@ public class GameSimulationManager : MonoBehaviour {
 
 	private PrefsStateSaver prefsStateSaver;
 
-	public AIContoller aiController;
+	public TrafficVehicleController aiController;
 
 	public GameObject buttonDblCoins;
 

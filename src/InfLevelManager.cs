@@ -25,12 +25,12 @@ public class InfLevelManager : MonoBehaviour {
 			BGMManager.instance.PlayGameIntroLoop();
 		}
 
-		int totCash = PlayerPrefs.GetInt("PREFS_TOT_CASH", 0);
+		int totCash = new PrefsStateSaver().GetPrefsTotalCoins();
 		labelTotCash.text = totCash.ToString();
 	}
 
 	public void OnBackButtonClicked(){
-		Application.LoadLevel("SceneGarageLoading");
+		Application.LoadLevel("SceneLoadingGarage");
 	}
 
 	/// <summary>
@@ -38,7 +38,7 @@ public class InfLevelManager : MonoBehaviour {
 	/// </summary>
 	public void OnLevelSelected(int levelNum){
 
-		PlayerPrefs.SetInt("PREFS_SEL_STAGE", levelNum);
-		Application.LoadLevel("SceneLevelLoading");
+		new PrefsStateSaver().SetCurLevel(levelNum);
+		Application.LoadLevel("SceneLoadingLevel");
 	}
 }

@@ -47,7 +47,7 @@ public class PickupVehicle : MonoBehaviour
 
 	bool IsPassengerVehicle ()
 	{
-		if (myVehProp.vehicleType == MyVehicleProp.VehicleType.Default
+		if (myVehProp.vehicleType == MyVehicleProp.VehicleType.Auto
 		    || myVehProp.vehicleType == MyVehicleProp.VehicleType.Taxi
 		    || myVehProp.vehicleType == MyVehicleProp.VehicleType.Bus) {
 			return true;

@@ -78,7 +78,8 @@ public class PrefsStateSaver {
 				}
 			}
 			
-			return null;
+			// A first run has no file yet: it starts from the defaults, tied to this device.
+			return new PrefsState { deviceId = SystemInfo.deviceUniqueIdentifier };
 		}
 
 		public static string DecryptAndDeserialize(string filename)

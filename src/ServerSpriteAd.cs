@@ -98,8 +98,7 @@ public class ServerSpriteAd : MonoBehaviour {
 
 	public void TrackClick(){
 		if (IsInternetConnected()){
-			if(results!=null){
-			}
+			TrackServerAdData(GetCampaignId(),AD_BUTTON_CLICK,GetPlatform());
 		}
     }
 

@@ -29,6 +29,11 @@ public class TrafficVehicleController : MonoBehaviour
         player = GameObject.FindGameObjectWithTag("Player").transform;
     }
 
+    public void SetPlayer(Transform player)
+    {
+        this.player = player;
+    }
+
     // Chiamato da uno spawnController per far spawnare un auto di traffico
     public void SpawnVehicle(TrafficVehicleSpawnController spawnController)
     {

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A run of the game through the host, with its own save folder and its output kept.</summary>
+sealed class Game : IDisposable
+{
+    public readonly StringBuilder Output = new StringBuilder();
+    public readonly string DataDir;
+    readonly GameHost host;
+    readonly bool ownsDataDir;
+
+    public Game(MyVehicleProp.VehicleType vehicle = MyVehicleProp.VehicleType.Bus, string dataDir = null)
+    {
+        ownsDataDir = dataDir == null;
+        DataDir = dataDir ?? Directory.CreateTempSubdirectory("game").FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        EnginePlayer.Output = line => Output.AppendLine(line);
+        PhoneServices.Achievements.Submitted.Clear();
+        PhoneServices.Analytics.Events.Clear();
+        UnityEngine.Random.InitState(7);
+        host = new GameHost(vehicle);
+        host.Start();
+    }
+
+    public Game Run(params string[] commands)
+    {
+        foreach (string command in commands) host.Execute(command);
+        return this;
+    }
+
+    public string Scene => SceneManager.GetActiveScene().name;
+    public T Get<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+    public GameObject Obj(string name) => EnginePlayer.LiveObjects.Last(go => go.name == name);
+    public bool Active(string name) => Obj(name).activeInHierarchy;
+    public string Text(string name) => Obj(name).GetComponent<Text>().text;
+    public GameObject Player => GameObject.FindGameObjectWithTag("Player");
+    public int Coins => new PrefsStateSaver().GetPrefsTotalCoins();
+    public bool Printed(string text) => Output.ToString().Contains(text);
+
+    /// <summary>Splash and loading done, the home screen started.</summary>
+    public Game Home() => Run("wait 12");
+
+    public Game Garage() => Home().Run("click OnWelcomeBonusCollectClicked", "click LoadGarage 1", "wait 3");
+
+    /// <summary>Level 1 (or the one given) with the controls panel and the intro message closed.</summary>
+    public Game Level(int level = 1) => Garage().Run("click OnNextButtonClicked", "wait 1", "click OnLevelSelected " + level,
+        "wait 2", "click OnCloseControlPanel", "wait 2", "click OnCloseMessagePanel");
+
+    public Game WinBus() => Run("drive BusStop", "wait 8", "drive DropStop", "wait 10");
+
+    public void Dispose()
+    {
+        EnginePlayer.Output = Console.WriteLine;
+        if (ownsDataDir) Directory.Delete(DataDir, true);
+    }
+}
