@@ -1,7 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Text;
+using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -12,6 +16,41 @@ using Xunit;
 /// <summary>A run of the game through the host, with its own save folder and its output kept.</summary>
 sealed class Game : IDisposable
 {
+    static readonly int serverPort = FreePort();
+
+    /// <summary>The game's requests all go to the server stand-in's port; offline while it is stopped.</summary>
+    static Game()
+    {
+        WebProxy proxy = new WebProxy("http://127.0.0.1:" + serverPort);
+        HttpClient.DefaultProxy = proxy;
+        WebRequest.DefaultWebProxy = proxy;
+    }
+
+    static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    /// <summary>Runs the game's server stand-in until disposed.</summary>
+    public static IDisposable Server()
+    {
+        WebApplication app = GameServer.Build("http://127.0.0.1:" + serverPort);
+        app.StartAsync().Wait();
+        GameServer.Tracked.Clear();
+        return new Stopper(app);
+    }
+
+    sealed class Stopper : IDisposable
+    {
+        readonly WebApplication app;
+        public Stopper(WebApplication app) { this.app = app; }
+        public void Dispose() => app.DisposeAsync().AsTask().Wait();
+    }
+
     public readonly StringBuilder Output = new StringBuilder();
     public readonly string DataDir;
     readonly GameHost host;
