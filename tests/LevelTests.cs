@@ -54,6 +54,8 @@ public class LevelTests
         Assert.Equal(2, new PrefsStateSaver().GetPrefsCurLevel());
         Assert.Equal(new[] { "ach1" }, PhoneServices.Achievements.Submitted);
         Assert.True(game.Printed("[ads] interstitial shown"));
+        game.Run("click OnHomeButtonClicked", "wait 3", "click OnAchievementsButtonClicked");
+        Assert.True(game.Printed("[achievements] shown: ach1"));
     }
 
     [Fact]
@@ -127,6 +129,7 @@ public class LevelTests
         Assert.False(game.Active("PanelContinue"));
         Assert.True(game.Active("PanelResultFailure"));
         Assert.Equal("WASTED!", game.Text("TextFailure"));
+        Assert.Equal("Crash", SFXManager.instance.GetComponent<AudioSource>().lastOneShot.name);
     }
 
     [Fact]

@@ -24,6 +24,18 @@ public class MenuTests
     }
 
     [Fact]
+    public void MusicAndSoundsPlayOnlyWhileTheirStatePrefsAreOn()
+    {
+        using Game game = new Game();
+        PlayerPrefs.SetInt(GameData.PREFS_MUSIC_STATE, 0);
+        PlayerPrefs.SetInt(GameData.PREFS_SOUND_STATE, 0);
+        game.Home().Run("click OnWelcomeBonusCollectClicked");
+        Assert.False(BGMManager.instance.isPlaying());
+        Assert.False(SFXManager.instance.GetComponent<AudioSource>().isPlaying);
+        Assert.Same(BGMManager.instance, GameObject.FindGameObjectWithTag("bgm").GetComponent<BGMManager>());
+    }
+
+    [Fact]
     public void WelcomeBonusIsPaidOnceAndRemembered()
     {
         string dir;

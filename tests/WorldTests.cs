@@ -20,6 +20,7 @@ public class WorldTests
         Assert.Equal(Vector3.zero, stopped.velocity);
         Transform car = game.Obj(stopped.name == "TrafficAgent1" ? "TrafficCar1" : "TrafficCar2").transform;
         Assert.True(Vector3.Distance(car.position, stopped.transform.position) < 1.5f);
+        Assert.NotEqual(Quaternion.identity, car.Find("Model/WheelRL").localRotation);
 
         game.Run("drive StartPoint", "wait 0.2");
         Assert.NotEqual(Vector3.zero, stopped.velocity);

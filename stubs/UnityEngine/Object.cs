@@ -169,6 +169,12 @@ namespace UnityEngine
         public T GetComponent<T>() => owner.GetComponent<T>();
 
         public bool CompareTag(string tag) => owner.CompareTag(tag);
+
+        /// <summary>Calls the method by name on every behaviour of this object.</summary>
+        public void SendMessage(string methodName)
+        {
+            foreach (MonoBehaviour mb in owner.GetComponents<MonoBehaviour>()) World.Send(mb, methodName);
+        }
     }
 
     public class Behaviour : Component
