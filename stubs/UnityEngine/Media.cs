@@ -61,15 +61,8 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         Material current;
         bool own;
-
-        public Material sharedMaterial
-        {
-            get => current;
-            set { current = value; own = false; }
-        }
 
         /// <summary>The renderer's own copy of its material, made on first read.</summary>
         public Material material

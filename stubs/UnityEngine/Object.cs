@@ -41,8 +41,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
             Cloner.Clone(original, position, rotation);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Cloner.Clone(original, position, rotation);
 
@@ -80,8 +78,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -194,8 +190,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
-
         internal virtual void EnabledChanged(bool value) { }
 
         /// <summary>Per-frame work of an engine component while it is enabled and active.</summary>
@@ -226,12 +220,8 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => World.invokes.Add(
             new World.Invocation { owner = this, method = methodName, time = Time.time + time, repeat = repeatRate });
 
-        public void CancelInvoke() => World.invokes.RemoveAll(i => i.owner == (object)this);
-
         public void CancelInvoke(string methodName) =>
             World.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public sealed class Coroutine

@@ -47,8 +47,6 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider { get; internal set; }
-        public Rigidbody rigidbody { get; internal set; }
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
     }
@@ -109,7 +107,7 @@ namespace UnityEngine
             if (body && body.gameObject != self.gameObject) receivers.Add(body.gameObject);
             object argument = trigger
                 ? other
-                : (object)new Collision { collider = other, rigidbody = otherBody, gameObject = otherBody ? otherBody.gameObject : other.gameObject };
+                : (object)new Collision { gameObject = otherBody ? otherBody.gameObject : other.gameObject };
             string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
             foreach (GameObject go in receivers)
                 if (go.activeInHierarchy)

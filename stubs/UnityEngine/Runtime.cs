@@ -12,13 +12,10 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,
-        LinuxEditor = 16,
     }
 
     public static class Application
@@ -83,8 +80,6 @@ namespace UnityEngine
         public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
 
         public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
-
-        public static float value => (float)generator.NextDouble();
     }
 
     public enum KeyCode
@@ -111,8 +106,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => EnginePlayer.Output(message?.ToString() ?? "Null");
-
-        public static void LogWarning(object message) => Log(message);
 
         public static void LogError(object message) => Log(message);
 

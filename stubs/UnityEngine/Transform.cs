@@ -34,10 +34,6 @@ namespace UnityEngine
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
 
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
-
         public Vector3 localPosition { get => localPos; set => localPos = value; }
 
         public Quaternion localRotation { get => localRot; set => localRot = value; }
@@ -62,15 +58,9 @@ namespace UnityEngine
             set => localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         /// <summary>Moves along the object's own axes.</summary>
         public void Translate(Vector3 translation) => position += rotation * translation;
@@ -80,8 +70,6 @@ namespace UnityEngine
             Vector3 dir = worldPosition - position;
             if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir);
         }
-
-        public void LookAt(Transform target) => LookAt(target.position);
 
         /// <summary>A child by name, active or not; "a/b" walks down the path.</summary>
         public Transform Find(string path)

@@ -23,7 +23,6 @@ namespace UnityEngine.UI
     public class Text : Behaviour
     {
         public string text = "";
-        public Color color = Color.black;
     }
 
     public class Image : Behaviour

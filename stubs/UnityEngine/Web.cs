@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     /// <summary>The request runs to its end when the object is made, so it is done by the next frame.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly byte[] body = Array.Empty<byte>();
@@ -21,7 +21,6 @@ namespace UnityEngine
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             try
             {
                 HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
@@ -45,10 +44,8 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; }
         public bool isDone => true;
         public string error { get; }
-        public byte[] bytes => body;
         public string text => Encoding.UTF8.GetString(body);
 
         public Texture2D texture
@@ -62,8 +59,6 @@ namespace UnityEngine
         }
 
         public void LoadImageIntoTexture(Texture2D texture) => texture.LoadPng(body);
-
-        public void Dispose() { }
     }
 
     public static class JsonUtility
