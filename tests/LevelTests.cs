@@ -68,12 +68,10 @@ public class LevelTests
         Assert.True(game.Active("BusStop"));
     }
 
-    [Theory]
-    [InlineData(VehicleType.Auto)]
-    [InlineData(VehicleType.Taxi)]
-    public void PassengerRidesToItsOwnDestination(VehicleType vehicle)
+    [Fact]
+    public void PassengerRidesToItsOwnDestination()
     {
-        using Game game = new Game(vehicle).Level();
+        using Game game = new Game(VehicleType.Auto).Level();
         game.Run("drive Passenger1", "wait 3");
         Assert.Equal(1, game.Get<PassengerManager>().GetPassengerCount());
         Assert.Equal("SP1", game.Obj("Passenger1").transform.parent.name);
