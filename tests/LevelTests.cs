@@ -59,9 +59,12 @@ public class LevelTests
     }
 
     [Fact]
-    public void BusFacingTheWrongWayDoesNotBoard()
+    public void BusBoardsOnlyFacingTheRightWayAfterAnUnbrokenWait()
     {
         using Game game = new Game().Level();
+        game.Run("drive BusStop", "wait 2", "drive StartPoint", "drive BusStop", "wait 2");
+        Assert.True(game.Active("BusStop"));
+        game.Run("drive StartPoint");
         game.Obj("BusStop").transform.rotation = Quaternion.Euler(0f, 180f, 0f);
         game.Run("drive BusStop", "wait 8");
         Assert.Equal("0/3", game.Text("TextPassengers"));
@@ -117,6 +120,8 @@ public class LevelTests
         game.Run("drive GoodsStop", "wait 6", "drive Wall", "wait 1");
         Assert.True(game.Active("PanelContinue"));
         Assert.Equal("VEHICLE DAMAGED", game.Text("TextContinue"));
+        game.Run("wait 5");
+        Assert.Equal("DAMAGED", game.Text("TextFailure"));
     }
 
     [Fact]
@@ -194,6 +199,18 @@ public class LevelTests
         game.Run("click OnNextLevelButtonClicked");
         Assert.Equal(2, new PrefsStateSaver().GetPrefsCurLevel());
         Assert.Equal("SceneLoadingGarage", game.Scene);
+    }
+
+    [Fact]
+    public void WinningTheLastLevelUnlocksNothingMoreAndSubmitsItsAchievement()
+    {
+        using Game game = new Game();
+        PrefsStateSaver saver = new PrefsStateSaver();
+        for (int level = 2; level <= 10; level++) saver.UpdateLevels(level);
+        game.Level(10).WinBus();
+        Assert.Equal("1600", game.Text("TextCoinsEarned"));
+        Assert.Equal("2;3;4;5;6;7;8;9;10;", saver.GetPrefsUnlockedLevels());
+        Assert.Equal(new[] { "ach4" }, PhoneServices.Achievements.Submitted);
     }
 
     [Fact]

@@ -200,6 +200,25 @@ public class MenuTests
     }
 
     [Fact]
+    public void LocksMatchWholeIdsWithTheFirstLevelAndVehicleAlwaysOpen()
+    {
+        using Game game = new Game();
+        PrefsStateSaver saver = new PrefsStateSaver();
+        saver.UpdateLevels(1);
+        saver.UpdateVehicles(3);
+        SimGarageManager garage = game.Garage().Get<SimGarageManager>();
+        Assert.True(garage.IsVehicleUnlocked("1"));
+        Assert.False(garage.IsVehicleUnlocked("2"));
+        Assert.True(garage.IsVehicleUnlocked("3"));
+        game.Run("click OnNextButtonClicked", "wait 1");
+        LevelManager levels = game.Get<LevelManager>();
+        Assert.False(levels.IsLevelUnlocked("10"));
+        saver.UpdateLevels(10);
+        Assert.True(levels.IsLevelUnlocked("10"));
+        Assert.False(levels.IsLevelUnlocked("2"));
+    }
+
+    [Fact]
     public void SecondLevelListShowsCoinsAndPlaysThePickedLevel()
     {
         using Game game = new Game().Home();

@@ -28,6 +28,22 @@ public class ServerTests
     }
 
     [Fact]
+    public void AnAdTakesTheFirstActiveCampaignWithALinkAndTheFirstNamedId()
+    {
+        using IDisposable server = Game.Server();
+        using Game game = new Game().Home();
+        string[] campaigns = { "7\",\"status\":\"0\",\"ads_url\":\"https://example.com/old", "8\",\"status\":\"1\",\"ads_url\":\"",
+            "9\",\"status\":\"1\",\"ads_url\":\"https://example.com/new" };
+        PlayerPrefs.SetString("PREFS_AD_DATA", "{\"result\":[" + string.Join(",", campaigns.Select(c =>
+            "{\"name\":\"home_banner\",\"description\":\"\",\"image\":\"http://logic.gameservice.example/a.png\",\"campaign_id\":\"" + c + "\"}")) + "]}");
+        ServerSpriteAd ad = game.Obj("AdSlotHome").GetComponent<ServerSpriteAd>();
+        game.Get<ServerSpriteAdInitializer>().Init(ad);
+        ad.OnEngagementWindowClick("home_banner");
+        Assert.True(game.Printed("OpenURL: https://example.com/new"));
+        Assert.Contains("[server] tracked campaign 7 variation 3 platform 1", GameServer.Tracked);
+    }
+
+    [Fact]
     public void OfflineTheHomeOpensWithoutTheOnlineOnlyAdOrTheAdPanel()
     {
         using Game game = new Game().Home();

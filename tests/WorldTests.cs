@@ -22,6 +22,14 @@ public class WorldTests
         Assert.True(Vector3.Distance(car.position, stopped.transform.position) < 1.5f);
         Assert.NotEqual(Quaternion.identity, car.Find("Model/WheelRL").localRotation);
 
+        GameObject crate = new GameObject("Crate");
+        crate.AddComponent<Rigidbody>();
+        crate.AddComponent<SphereCollider>();
+        crate.transform.position = stopped.transform.position;
+        game.Run("wait 0.1");
+        crate.transform.position = new Vector3(-500f, 0f, 0f);
+        game.Run("wait 0.1");
+        Assert.Equal(Vector3.zero, stopped.velocity);
         game.Run("drive StartPoint", "wait 0.2");
         Assert.NotEqual(Vector3.zero, stopped.velocity);
         game.Run("drive FarAway", "wait 0.2");
