@@ -16,10 +16,13 @@ public class BGMManager : MonoBehaviour {
 	float myVol = 1.0f;
 
 	void Awake () {
-		// Only the first instance is stored, but every copy is still kept on load and starts its
-		// own music.
+		// Only the first instance is stored and kept on load; a later copy is destroyed before it
+		// can start any music.
 		if (instance == null) {
 			instance = this;
+		} else if (instance != this) {
+			Destroy (gameObject);
+			return;
 		}
 		DontDestroyOnLoad (this);
 

@@ -31,8 +31,10 @@ public class ClientManager : MonoBehaviour {
 	public const string url_campaign_ad_tracking = "http://logic.gameservice.example/campaign_tracking";
 
 
-	private const string myAccessKey = "YOUR_ACCESS_KEY";
-	private const string mySecretKey = "YOUR_SECRET_KEY";
+	// Read from the settings GAME_SERVER_ACCESS_KEY and GAME_SERVER_SECRET_KEY; the built-in values
+	// stay as their defaults.
+	private static readonly string myAccessKey = Environment.GetEnvironmentVariable ("GAME_SERVER_ACCESS_KEY") ?? "YOUR_ACCESS_KEY";
+	private static readonly string mySecretKey = Environment.GetEnvironmentVariable ("GAME_SERVER_SECRET_KEY") ?? "YOUR_SECRET_KEY";
 
 	// RESPONSE CODES
 	public const string RESPONSE_CODE_INVALID_JSON_INPUT = "10001";
@@ -91,6 +93,11 @@ public class ClientManager : MonoBehaviour {
 		{
 			instance = this;
 		}
+		else if (instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
 		DontDestroyOnLoad(this);
 	}
 
@@ -107,7 +114,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.ASCII.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -152,7 +159,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.ASCII.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -198,7 +205,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.ASCII.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -243,7 +250,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.ASCII.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -288,7 +295,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.ASCII.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -334,7 +341,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.ASCII.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -379,7 +386,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.ASCII.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -425,7 +432,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.ASCII.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -515,14 +522,18 @@ public class ClientManager : MonoBehaviour {
 
     public void CheckInternet()
     {
-        if (IsInternetConnected())
+        // The probe runs off the main thread, so a slow network can't freeze the game.
+        System.Threading.Tasks.Task.Run(() =>
         {
-            this.SetInternetStatus(true);
-        }
-        else
-        {
-            this.SetInternetStatus(false);
-        }
+            if (IsInternetConnected())
+            {
+                this.SetInternetStatus(true);
+            }
+            else
+            {
+                this.SetInternetStatus(false);
+            }
+        });
     }
 
     public bool IsInternetConnected()

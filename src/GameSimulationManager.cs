@@ -365,9 +365,9 @@ public class GameSimulationManager : MonoBehaviour {
 			labelContinueMsg.text = "KILLED CIVILIAN";
 		} 
 
-		// This runs a blocking web request on the main thread, so the frame stalls until it
-		// returns or fails.
-		isInternetAvailable = IsInternetConnected ();
+		// The probe runs off the main thread and sets isInternetAvailable when it answers, so a slow
+		// network can't stall the frame.
+		System.Threading.Tasks.Task.Run (() => IsInternetConnected ());
 		currentGameOverCode = code;
 		PanelContinue.SetActive (true);
 		// If the countdown runs out without a video being watched, the stored failure code becomes
@@ -429,8 +429,9 @@ public class GameSimulationManager : MonoBehaviour {
 
 
 		PanelContinue.SetActive (false);
-		// This undoes the freeze set in ShowContinuePanel.
-		playerVeh.GetComponent<Rigidbody> ().isKinematic = false;
+		// This undoes the freeze set in ShowContinuePanel, unless a checkpoint restore holds it for
+		// its own second.
+		playerVeh.GetComponent<Rigidbody> ().isKinematic = currentGameOverCode == CODE_LIFE_OVER && isCheckPointRestore;
 	}
 
 	public void ResetToCheckPoint() {
@@ -739,18 +740,18 @@ public class GameSimulationManager : MonoBehaviour {
 
 	public void AddLife(int lives) {
 		playerLives = playerLives + lives;
-		// The checks use exact equality, so fractional totals or totals above 3 fall to the last
-		// branch and hide all bars. LifeBars[0] is the first bar hidden and LifeBars[2] the last.
+		// Ranges, as in DeductLife, so fractional totals keep their bars; totals above 3 fall to the
+		// last branch and hide all bars. LifeBars[0] is the first bar hidden and LifeBars[2] the last.
 		if (playerLives == 0) {
 			LifeBars [0].SetActive (false);
 			LifeBars [1].SetActive (false);
 			LifeBars [2].SetActive (false);
-		} else if (playerLives == 1) {
+		} else if (playerLives > 0 && playerLives <= 1) {
 			LifeBars [0].SetActive (false);
 			LifeBars [1].SetActive (false);
-		} else if (playerLives == 2) {
+		} else if (playerLives > 1 && playerLives <= 2) {
 			LifeBars [0].SetActive (false);
-		} else if (playerLives == 3) {
+		} else if (playerLives > 2 && playerLives <= 3) {
 			LifeBars [0].SetActive (true);
 			LifeBars [1].SetActive (true);
 			LifeBars [2].SetActive (true);
@@ -945,6 +946,7 @@ public class GameSimulationManager : MonoBehaviour {
 		}
 
 		if (idleTimer > 5f) {
+			idleTimer = 0;
 			StartCoroutine (ResetVehiclePos ());
 		}
 	}

@@ -16,6 +16,9 @@ public class MyPluginManager : MonoBehaviour {
 	void Awake () {
 		if (instance == null) {
 			instance = this;
+		} else if (instance != this) {
+			Destroy (gameObject);
+			return;
 		}
 		DontDestroyOnLoad (this);
 	}

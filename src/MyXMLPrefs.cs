@@ -196,7 +196,7 @@ public class MyXMLPrefs {
     {
         public string deviceId;
         public string prefs_tokens;
-        public string is_prefs_tokens_used;
+        public string is_prefs_tokens_used = "0";
         public PrefsState() {
             
         }
@@ -246,6 +246,14 @@ public class MyXMLPrefs {
                 {
                     return null;
                 }
+                catch (CryptographicException)
+                {
+                    return null;
+                }
+                catch (InvalidOperationException)
+                {
+                    return null;
+                }
 
             }
             else
@@ -261,7 +269,7 @@ public class MyXMLPrefs {
         /// <param name="filename">Filename.</param>
         public static string DecryptAndDeserialize(string filename)
         {
-            FileStream fileToDeserializeFrom = new FileStream(filename, FileMode.Open);
+            using FileStream fileToDeserializeFrom = new FileStream(filename, FileMode.Open);
             StreamReader sr = new StreamReader(fileToDeserializeFrom);
             string newKey = "KEY_HERE";
             UnicodeEncoding BytesConverter = new UnicodeEncoding();

@@ -76,15 +76,22 @@ public class PrefsStateSaver {
 				{
 					return null;
 				}
+				catch(CryptographicException)
+				{
+				}
+				catch(InvalidOperationException)
+				{
+				}
 			}
 			
-			// A first run has no file yet: it starts from the defaults, tied to this device.
+			// A first run has no file yet, and a truncated or corrupted one no longer reads: either
+			// starts from the defaults, tied to this device.
 			return new PrefsState { deviceId = SystemInfo.deviceUniqueIdentifier };
 		}
 
 		public static string DecryptAndDeserialize(string filename)
 		{
-			FileStream fStream = new FileStream (filename, FileMode.Open);
+			using FileStream fStream = new FileStream (filename, FileMode.Open);
 			StreamReader sr = new StreamReader(fStream);
 			UnicodeEncoding uEncoding = new UnicodeEncoding ();
 			string password = "CHANGEME";

@@ -16,6 +16,9 @@ public class SFXManager : MonoBehaviour {
 
 		if (instance == null) {
 			instance = this;
+		} else if (instance != this) {
+			Destroy (gameObject);
+			return;
 		}
 		DontDestroyOnLoad (this);
 		myVol = PlayerPrefs.GetFloat("PREFS_SFX_VOL", 1f);

@@ -105,8 +105,7 @@ public class ServerSpriteAdInitializer : MonoBehaviour {
 		if(ad.adType==ServerSpriteAd.AD_TYPE.ENGAGEMENT_UI){
 			ad.SetEngagementURL(GetEngagementURL(ad.adUnitname));
 		}
-		// Campaign ID is taken from the first name match regardless of status, unlike the image
-		// and URL lookups.
+		// Campaign ID is taken from the first active name match, as the image is.
 		ad.SetCampaignId(GetCampaignIdFromUnitName(ad.adUnitname));
 			
 			
@@ -156,7 +155,7 @@ public class ServerSpriteAdInitializer : MonoBehaviour {
 	private string GetCampaignIdFromUnitName(string adUnitname){
 		string campaignId = string.Empty;
 		for(int i=0;i<results.Length;i++){
-			if((results[i].name.Trim()).Equals(adUnitname)){
+			if((results[i].name.Trim()).Equals(adUnitname) && results[i].status.Equals("1")){
 				campaignId=results[i].campaign_id;
 				break;
 			}
@@ -187,8 +186,8 @@ public class ServerSpriteAdInitializer : MonoBehaviour {
 		WWW www = new WWW(url);      
 		Debug.Log("Download image on progress");
 		yield return www;
-		// An empty body counts as a failed download and leaves the current sprite in place.
-		if(string.IsNullOrEmpty(www.text)){
+		// A failed download or an empty body leaves the current sprite in place.
+		if(!string.IsNullOrEmpty(www.error) || string.IsNullOrEmpty(www.text)){
 			Debug.Log("Download failed");
 			
 		}else{
@@ -214,7 +213,9 @@ public class ServerSpriteAdInitializer : MonoBehaviour {
 			yield return null;
 		}
 		
-		ad.gameObject.GetComponent<Renderer>().material.mainTexture=www.texture;
+		if(string.IsNullOrEmpty(www.error)){
+			ad.gameObject.GetComponent<Renderer>().material.mainTexture=www.texture;
+		}
 	}
 	
 	IEnumerator SetRawImage(ServerSpriteAd ad, string url ){
@@ -225,7 +226,9 @@ public class ServerSpriteAdInitializer : MonoBehaviour {
 			yield return null;
 		}
 		
-		ad.gameObject.GetComponent<RawImage>().texture=www.texture;
+		if(string.IsNullOrEmpty(www.error)){
+			ad.gameObject.GetComponent<RawImage>().texture=www.texture;
+		}
 	}
 	
 	
@@ -274,8 +277,7 @@ public class ServerSpriteAdInitializer : MonoBehaviour {
 		List< MyPluginManager.InAppItem> inAppItemList=null;
 		if(plugObj){
 			inAppItemList = MyPluginManager.GetMyInAppItems();
-			if(inAppItemList!=null){
-				// An empty item list throws here.
+			if(inAppItemList!=null && inAppItemList.Count>0){
 				isIndianUser=inAppItemList[0].currencyCode.Trim().ToUpper().Equals("INR");
 			}
 		}

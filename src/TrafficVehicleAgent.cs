@@ -93,6 +93,8 @@ public class TrafficVehicleAgent : MonoBehaviour
             vehicle.EnableVehicle = false;
 
             gameObject.SetActive(false);
+
+            return;
         }
 
         if (stopped)

@@ -57,9 +57,12 @@ public class TrafficVehicleController : MonoBehaviour
 
         TrafficVehicleAgent agent;
 
+        // From a random start, each car is looked at once, so a free one is always found.
+        int start = Random.Range(0, trafficVehicleAgents.Count);
+
         for (int i = 0; i < trafficVehicleAgents.Count; ++i)
         {
-            agent = trafficVehicleAgents[Random.Range(0, trafficVehicleAgents.Count)];
+            agent = trafficVehicleAgents[(start + i) % trafficVehicleAgents.Count];
 
             // Se l'agent del veicolo è disabilitato allora il veicolo è libero
             if (!agent.gameObject.activeSelf)

@@ -187,6 +187,8 @@ public class VehPassenger : MonoBehaviour {
 
 	IEnumerator PassengerEntry(int pCnt)
 	{
+		// The seat is counted at once, so a passenger boarding in the next 1.2 s takes the next one.
+		passengerManager.IncrementPassengerCount (this.gameObject);
 		OpenVehDoor ();
 		playerPickupVeh.GetComponent<PickupVehicle>().pickupCam.SetActive(true);
 		// The vehicle is frozen while the get-in animation plays and freed once the passenger is
@@ -220,7 +222,6 @@ public class VehPassenger : MonoBehaviour {
 			// A bus passenger reuses the auto sitting clip.
 			myAnim.Play ("auto_sit_idle");
 		}
-		passengerManager.IncrementPassengerCount (this.gameObject);
 		playerPickupVeh.GetComponent<Rigidbody> ().isKinematic = false;
 		playerPickupVeh.GetComponent<PickupVehicle>().pickupCam.SetActive(false);
 	}

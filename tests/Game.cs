@@ -51,6 +51,21 @@ sealed class Game : IDisposable
         public void Dispose() => app.DisposeAsync().AsTask().Wait();
     }
 
+    /// <summary>A slow network: it takes the game's requests and answers none until disposed.</summary>
+    public static IDisposable SilentServer()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, serverPort);
+        listener.Start();
+        return new Silencer(listener);
+    }
+
+    sealed class Silencer : IDisposable
+    {
+        readonly TcpListener listener;
+        public Silencer(TcpListener listener) { this.listener = listener; }
+        public void Dispose() => listener.Stop();
+    }
+
     public readonly StringBuilder Output = new StringBuilder();
     public readonly string DataDir;
     readonly GameHost host;
@@ -64,6 +79,7 @@ sealed class Game : IDisposable
         EnginePlayer.Output = line => Output.AppendLine(line);
         PhoneServices.Achievements.Submitted.Clear();
         PhoneServices.Analytics.Events.Clear();
+        PhoneServices.Store.Empty = false;
         UnityEngine.Random.InitState(7);
         host = new GameHost(vehicle);
         host.Start();

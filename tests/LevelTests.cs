@@ -87,6 +87,17 @@ public class LevelTests
     }
 
     [Fact]
+    public void PassengersBoardingTogetherTakeTheirOwnSeats()
+    {
+        using Game game = new Game(VehicleType.Auto).Level();
+        GameObject second = (GameObject)Object.Instantiate(game.Obj("Passenger1"));
+        game.Run("wait 1.5", "drive Passenger1", "wait 3");
+        Assert.Equal(2, game.Get<PassengerManager>().GetPassengerCount());
+        Assert.Equal("SP1", game.Obj("Passenger1").transform.parent.name);
+        Assert.Equal("SP2", second.transform.parent.name);
+    }
+
+    [Fact]
     public void PassengerCountStopsAtThreeSeats()
     {
         using Game game = new Game();
@@ -253,6 +264,13 @@ public class LevelTests
         using Game game = new Game().Level();
         game.Run("drive FarAway", "click OnResetButtonClicked", "wait 1.1");
         Assert.Equal(game.Obj("StartPoint").transform.position, game.Player.transform.position);
+        for (int frame = 0; frame < 420; frame++)
+        {
+            if (frame == 390) game.Run("drive FarAway");
+            game.Get<GameSimulationManager>().MonitorIdleReset();
+            EnginePlayer.RunFrame();
+        }
+        Assert.Equal(game.Obj("FarAway").transform.position, game.Player.transform.position);
         game.Run("click OnTunnelEnter");
         Assert.Equal(4f, game.Get<RCC_Camera>().height);
         game.Run("click OnTunnelExit", "click PlayHorn");

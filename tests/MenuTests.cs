@@ -21,6 +21,12 @@ public class MenuTests
         Assert.Equal("SceneHome", game.Scene);
         Assert.Equal("GameIntroLoop", BGMManager.instance.GetComponent<AudioSource>().clip.name);
         Assert.True(BGMManager.instance.isPlaying());
+
+        BGMManager music = BGMManager.instance;
+        game.Run("scene SceneSplash", "wait 1");
+        Assert.Same(music, BGMManager.instance);
+        foreach (string manager in new[] { "bgm", "sfx", "plug", "client_manager" })
+            Assert.Single(EnginePlayer.LiveObjects, go => go.name == manager);
     }
 
     [Fact]

@@ -29,6 +29,11 @@ public class SaveTests
         saver.SetRemAdsPurchase("true");
         Assert.Equal(30, saver.GetPrefsTotalCoins());
         Assert.Equal("false", saver.GetPrefsRemAdsValue());
+
+        File.WriteAllBytes(file, File.ReadAllBytes(file)[..20]);
+        Assert.Equal(0, saver.GetPrefsTotalCoins());
+        saver.AddCoins(5);
+        Assert.Equal(5, saver.GetPrefsTotalCoins());
     }
 
     [Fact]
@@ -42,9 +47,16 @@ public class SaveTests
         prefs.DeductTokens(3);
         Assert.Equal(22, prefs.GetPrefsTokens());
         Assert.Equal(SystemInfo.deviceUniqueIdentifier, prefs.GetPrefsDeviceId());
-        Assert.DoesNotContain("prefs_tokens", Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(game.DataDir, "myps.xml"))));
+        string file = Path.Combine(game.DataDir, "myps.xml");
+        Assert.DoesNotContain("prefs_tokens", Encoding.UTF8.GetString(File.ReadAllBytes(file)));
+        File.WriteAllBytes(file, File.ReadAllBytes(file)[..20]);
+        Assert.Equal(-1, prefs.GetPrefsTokens());
+        prefs.AddTokens(2);
+        Assert.Equal(2, prefs.GetPrefsTokens());
         prefs.DeleteFile();
         Assert.Equal(-1, prefs.GetPrefsTokens());
+        prefs.SavePrefsTokens(5);
+        Assert.Equal(0, prefs.IsPrefsTokensUsed());
     }
 
     [Fact]

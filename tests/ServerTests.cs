@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -28,10 +30,12 @@ public class ServerTests
     }
 
     [Fact]
-    public void AnAdTakesTheFirstActiveCampaignWithALinkAndTheFirstNamedId()
+    public void AnAdTakesTheIdOfTheFirstActiveCampaignAndTheFirstActiveLinkEvenBeforeTheStoreHasLoaded()
     {
         using IDisposable server = Game.Server();
-        using Game game = new Game().Home();
+        using Game game = new Game();
+        PhoneServices.Store.Empty = true;
+        game.Home();
         string[] campaigns = { "7\",\"status\":\"0\",\"ads_url\":\"https://example.com/old", "8\",\"status\":\"1\",\"ads_url\":\"",
             "9\",\"status\":\"1\",\"ads_url\":\"https://example.com/new" };
         PlayerPrefs.SetString("PREFS_AD_DATA", "{\"result\":[" + string.Join(",", campaigns.Select(c =>
@@ -40,7 +44,7 @@ public class ServerTests
         game.Get<ServerSpriteAdInitializer>().Init(ad);
         ad.OnEngagementWindowClick("home_banner");
         Assert.True(game.Printed("OpenURL: https://example.com/new"));
-        Assert.Contains("[server] tracked campaign 7 variation 3 platform 1", GameServer.Tracked);
+        Assert.Contains("[server] tracked campaign 8 variation 3 platform 1", GameServer.Tracked);
     }
 
     [Fact]
@@ -80,12 +84,12 @@ public class ServerTests
         using (Game.Server())
         {
             Assert.True(ClientManager.instance.IsInternetConnected());
-            ClientManager.instance.PostData("{\"campaign_id\":\"5\",\"variation\":\"1\"}", ClientManager.url_campaign_ad_tracking,
+            ClientManager.instance.PostData("{\"campaign_id\":\"5\",\"variation\":\"1\",\"platform\":\"Móvil\"}", ClientManager.url_campaign_ad_tracking,
                 (response, isError) => { answer = response; failed = isError; });
             game.Run("wait 0.1");
             Assert.False(failed);
             Assert.Equal("10051", answer.response_code);
-            Assert.Equal("[server] tracked campaign 5 variation 1 platform ", GameServer.Tracked.Single());
+            Assert.Equal("[server] tracked campaign 5 variation 1 platform Móvil", GameServer.Tracked.Single());
         }
         Assert.False(ClientManager.instance.IsInternetConnected());
         ClientManager.instance.PostData("{}", ClientManager.url_campaign_ad_tracking, (response, isError) => { answer = response; failed = isError; });
@@ -99,20 +103,38 @@ public class ServerTests
     {
         using IDisposable server = Game.Server();
         using Game game = new Game().Level();
-        game.Run("drive Civilian", "wait 1", "click OnContinueClicked", "wait 6");
+        game.Run("drive Civilian", "wait 1");
+        Thread.Sleep(500); // the internet probe answers off the main thread
+        game.Run("click OnContinueClicked", "wait 6");
         Assert.False(game.Active("PanelContinue"));
         Assert.False(game.Active("PanelResultFailure"));
         Assert.False(game.Player.GetComponent<Rigidbody>().isKinematic);
 
-        game.Run("drive StartPoint", "wait 115", "click OnContinueClicked", "wait 1");
+        game.Run("drive StartPoint", "wait 115");
+        Thread.Sleep(500);
+        game.Run("click OnContinueClicked", "wait 1");
         Assert.False(game.Active("PanelContinue"));
         Assert.InRange(float.Parse(game.Text("TextTimer"), System.Globalization.CultureInfo.InvariantCulture), 118.5f, 119.5f);
 
         using Game truck = new Game(MyVehicleProp.VehicleType.Truck).Level();
-        truck.Run("drive GoodsStop", "wait 6", "drive Wall", "wait 1", "click OnContinueClicked", "wait 1.1");
+        truck.Run("drive GoodsStop", "wait 6", "drive Wall", "wait 1");
+        Thread.Sleep(500);
+        truck.Run("click OnContinueClicked", "wait 1.1");
         Assert.False(truck.Active("PanelContinue"));
         Assert.Equal(truck.Obj("StartPoint").transform.position, truck.Player.transform.position);
         truck.Run("wait 6");
         Assert.False(truck.Active("PanelResultFailure"));
+    }
+
+    [Fact]
+    public void ASlowNetworkFreezesNeitherTheContinuePanelNorTheInternetCheck()
+    {
+        using Game game = new Game().Level();
+        using IDisposable network = Game.SilentServer();
+        Stopwatch clock = Stopwatch.StartNew();
+        ClientManager.instance.CheckInternet();
+        game.Run("drive Civilian", "wait 1");
+        Assert.True(game.Active("PanelContinue"));
+        Assert.InRange(clock.Elapsed.TotalSeconds, 0, 5);
     }
 }

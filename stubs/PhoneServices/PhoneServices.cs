@@ -40,12 +40,15 @@ public static class PhoneServices
         /// <summary>For tests only: the next purchase is answered paid.</summary>
         public static void AnswerNextPurchasePaid() => paidOnce = true;
 
+        /// <summary>For tests only: the store lists no products, as before it has loaded them.</summary>
+        public static bool Empty;
+
         /// <summary>Priced in the currency of the setting STORE_CURRENCY, USD unless set.</summary>
         public static List<Product> Products()
         {
             string currency = Environment.GetEnvironmentVariable("STORE_CURRENCY");
             List<Product> products = new List<Product>();
-            foreach (string id in productIds)
+            foreach (string id in Empty ? Array.Empty<string>() : productIds)
                 products.Add(new Product { id = id, currencyCode = string.IsNullOrEmpty(currency) ? "USD" : currency });
             return products;
         }
