@@ -56,14 +56,7 @@ sealed class Game : IDisposable
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, serverPort);
         listener.Start();
-        return new Silencer(listener);
-    }
-
-    sealed class Silencer : IDisposable
-    {
-        readonly TcpListener listener;
-        public Silencer(TcpListener listener) { this.listener = listener; }
-        public void Dispose() => listener.Stop();
+        return listener;
     }
 
     public readonly StringBuilder Output = new StringBuilder();
