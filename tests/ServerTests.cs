@@ -8,6 +8,17 @@ using Xunit;
 
 public class ServerTests
 {
+    /// <summary>Taps continue until the internet probe, which answers off the main thread, lets it through.</summary>
+    static void Continue(Game game)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (game.Active("PanelContinue") && clock.Elapsed.TotalSeconds < 5)
+        {
+            Thread.Sleep(50);
+            game.Run("click OnContinueClicked");
+        }
+    }
+
     [Fact]
     public void HomeFetchesAndCachesTheCampaignsAndTheAdsTrackTheirUse()
     {
@@ -104,22 +115,22 @@ public class ServerTests
         using IDisposable server = Game.Server();
         using Game game = new Game().Level();
         game.Run("drive Civilian", "wait 1");
-        Thread.Sleep(500); // the internet probe answers off the main thread
-        game.Run("click OnContinueClicked", "wait 6");
+        Continue(game);
+        game.Run("wait 6");
         Assert.False(game.Active("PanelContinue"));
         Assert.False(game.Active("PanelResultFailure"));
         Assert.False(game.Player.GetComponent<Rigidbody>().isKinematic);
 
         game.Run("drive StartPoint", "wait 115");
-        Thread.Sleep(500);
-        game.Run("click OnContinueClicked", "wait 1");
+        Continue(game);
+        game.Run("wait 1");
         Assert.False(game.Active("PanelContinue"));
         Assert.InRange(float.Parse(game.Text("TextTimer"), System.Globalization.CultureInfo.InvariantCulture), 118.5f, 119.5f);
 
         using Game truck = new Game(MyVehicleProp.VehicleType.Truck).Level();
         truck.Run("drive GoodsStop", "wait 6", "drive Wall", "wait 1");
-        Thread.Sleep(500);
-        truck.Run("click OnContinueClicked", "wait 1.1");
+        Continue(truck);
+        truck.Run("wait 1.1");
         Assert.False(truck.Active("PanelContinue"));
         Assert.Equal(truck.Obj("StartPoint").transform.position, truck.Player.transform.position);
         truck.Run("wait 6");
