@@ -81,14 +81,14 @@ public class TrafficVehicle : MonoBehaviour
     /// </summary>
     public void ResetVehicle(Vector3 position)
     {
-        // The rigidbody is looked up lazily on first reset, so TurnOnPhysics must not run before
+        // The rigidbody is looked up lazily on first reset, so TurnOffPhysics must not run before
         // this.
         if (vehicleRigidbody == null)
         {
             vehicleRigidbody = vehicle.GetComponent<Rigidbody>();
         }
 
-        TurnOnPhysics();
+        TurnOffPhysics();
 
         transform.position = position;
 
@@ -104,10 +104,10 @@ public class TrafficVehicle : MonoBehaviour
 
         // Physics comes back one second after the reset; until then Update returns early and the
         // car does not follow.
-        Invoke("TurnOffPhysics", 1.0f);
+        Invoke("TurnOnPhysics", 1.0f);
     }
 
-    private void TurnOnPhysics()
+    private void TurnOffPhysics()
     {
         stopped = true;
 
@@ -116,7 +116,7 @@ public class TrafficVehicle : MonoBehaviour
         vehicleRigidbody.isKinematic = true;
     }
 
-    private void TurnOffPhysics()
+    private void TurnOnPhysics()
     {
         stopped = false;
 
