@@ -105,8 +105,6 @@ public class ClientManager : MonoBehaviour {
 	{
 		try
 		{
-			string POST_DATA = json;
-
 			string authStr = myAccessKey + ":" + mySecretKey;
 			string encodedAuthStr = Convert.ToBase64String(Encoding.UTF8.GetBytes(authStr));
 
@@ -114,7 +112,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(json);
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -135,14 +133,13 @@ public class ClientManager : MonoBehaviour {
 		{
 			responseStr = www.text;
 
-			Response resp = (Response)JsonUtility.FromJson<Response> (responseStr);
+			Response resp = JsonUtility.FromJson<Response> (responseStr);
 			callback(resp, false);
 		}
 		else
 		{
 			responseStr = www.error;
-			Response resp = null; 
-			callback(resp, true);
+			callback(null, true);
 		}
 	}
 
@@ -150,8 +147,6 @@ public class ClientManager : MonoBehaviour {
 	{
 		try
 		{
-			string POST_DATA = json;
-
 			string authStr = myAccessKey + ":" + mySecretKey;
 			string encodedAuthStr = Convert.ToBase64String(Encoding.UTF8.GetBytes(authStr));
 
@@ -159,7 +154,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(json);
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -180,14 +175,13 @@ public class ClientManager : MonoBehaviour {
 		{
 			responseStr = www.text;
 
-			ResponseMyCareer resp = (ResponseMyCareer)JsonUtility.FromJson<ResponseMyCareer> (responseStr);
+			ResponseMyCareer resp = JsonUtility.FromJson<ResponseMyCareer> (responseStr);
 			callback(resp, false);
 		}
 		else
 		{
 			responseStr = www.error;
-			ResponseMyCareer resp = null; 
-			callback(resp, true);
+			callback(null, true);
 		}
 	}
 
@@ -196,8 +190,6 @@ public class ClientManager : MonoBehaviour {
 	{
 		try
 		{
-			string POST_DATA = json;
-
 			string authStr = myAccessKey + ":" + mySecretKey;
 			string encodedAuthStr = Convert.ToBase64String(Encoding.UTF8.GetBytes(authStr));
 
@@ -205,7 +197,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(json);
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -226,14 +218,13 @@ public class ClientManager : MonoBehaviour {
 		{
 			responseStr = www.text;
 
-			ResponseMyCareerNewUser resp = (ResponseMyCareerNewUser)JsonUtility.FromJson<ResponseMyCareerNewUser> (responseStr);
+			ResponseMyCareerNewUser resp = JsonUtility.FromJson<ResponseMyCareerNewUser> (responseStr);
 			callback(resp, false);
 		}
 		else
 		{
 			responseStr = www.error;
-			ResponseMyCareerNewUser resp = null; 
-			callback(resp, true);
+			callback(null, true);
 		}
 	}
 
@@ -241,8 +232,6 @@ public class ClientManager : MonoBehaviour {
 	{
 		try
 		{
-			string POST_DATA = json;
-
 			string authStr = myAccessKey + ":" + mySecretKey;
 			string encodedAuthStr = Convert.ToBase64String(Encoding.UTF8.GetBytes(authStr));
 
@@ -250,7 +239,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(json);
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -271,14 +260,13 @@ public class ClientManager : MonoBehaviour {
 		{
 			responseStr = www.text;
 
-			ResponseFriendsData resp = (ResponseFriendsData)JsonUtility.FromJson<ResponseFriendsData> (responseStr);
+			ResponseFriendsData resp = JsonUtility.FromJson<ResponseFriendsData> (responseStr);
 			callback(resp, false);
 		}
 		else
 		{
 			responseStr = www.error;
-			ResponseFriendsData resp = null; 
-			callback(resp, true);
+			callback(null, true);
 		}
 	}
 
@@ -286,8 +274,6 @@ public class ClientManager : MonoBehaviour {
 	{
 		try
 		{
-			string POST_DATA = json;
-
 			string authStr = myAccessKey + ":" + mySecretKey;
 			string encodedAuthStr = Convert.ToBase64String(Encoding.UTF8.GetBytes(authStr));
 
@@ -295,7 +281,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(json);
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -316,14 +302,13 @@ public class ClientManager : MonoBehaviour {
 		{
 			responseStr = www.text;
 
-			LeaderboardResponse resp = (LeaderboardResponse)JsonUtility.FromJson<LeaderboardResponse> (responseStr);
+			LeaderboardResponse resp = JsonUtility.FromJson<LeaderboardResponse> (responseStr);
 			callback(resp, false);
 		}
 		else
 		{
 			responseStr = www.error;
-			LeaderboardResponse resp = null; 
-			callback(resp, true);
+			callback(null, true);
 			Debug.Log("FAILURE RESP: " + responseStr);
 		}
 	}
@@ -332,8 +317,6 @@ public class ClientManager : MonoBehaviour {
 	{
 		try
 		{
-			string POST_DATA = json;
-
 			string authStr = myAccessKey + ":" + mySecretKey;
 			string encodedAuthStr = Convert.ToBase64String(Encoding.UTF8.GetBytes(authStr));
 
@@ -341,7 +324,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(json);
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -362,14 +345,13 @@ public class ClientManager : MonoBehaviour {
 		{
 			responseStr = www.text;
 
-			EventsFetchResponse resp = (EventsFetchResponse)JsonUtility.FromJson<EventsFetchResponse> (responseStr);
+			EventsFetchResponse resp = JsonUtility.FromJson<EventsFetchResponse> (responseStr);
 			callback(resp, false);
 		}
 		else
 		{
 			responseStr = www.error;
-			EventsFetchResponse resp = null; 
-			callback(resp, true);
+			callback(null, true);
 		}
 	}
 
@@ -377,8 +359,6 @@ public class ClientManager : MonoBehaviour {
 	{
 		try
 		{
-			string POST_DATA = json;
-
 			string authStr = myAccessKey + ":" + mySecretKey;
 			string encodedAuthStr = Convert.ToBase64String(Encoding.UTF8.GetBytes(authStr));
 
@@ -386,7 +366,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(json);
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -407,14 +387,13 @@ public class ClientManager : MonoBehaviour {
 		{
 			responseStr = www.text;
 
-			MatchFetchResponse resp = (MatchFetchResponse)JsonUtility.FromJson<MatchFetchResponse> (responseStr);
+			MatchFetchResponse resp = JsonUtility.FromJson<MatchFetchResponse> (responseStr);
 			callback(resp, false);
 		}
 		else
 		{
 			responseStr = www.error;
-			MatchFetchResponse resp = null; 
-			callback(resp, true);
+			callback(null, true);
 		}
 	}
 
@@ -423,8 +402,6 @@ public class ClientManager : MonoBehaviour {
 	{
 		try
 		{
-			string POST_DATA = json;
-
 			string authStr = myAccessKey + ":" + mySecretKey;
 			string encodedAuthStr = Convert.ToBase64String(Encoding.UTF8.GetBytes(authStr));
 
@@ -432,7 +409,7 @@ public class ClientManager : MonoBehaviour {
 			headers.Add("Content-Type", "application/json");
 			headers.Add("Authorization", "Basic " + encodedAuthStr);
 
-			byte[] POST_BYTES = Encoding.UTF8.GetBytes(POST_DATA.ToCharArray());
+			byte[] POST_BYTES = Encoding.UTF8.GetBytes(json);
 
 			WWW www = new WWW(url, POST_BYTES, headers);
 
@@ -454,14 +431,13 @@ public class ClientManager : MonoBehaviour {
 			responseStr = www.text;
 			Debug.Log("SUCCESS RESP: " + responseStr);
 
-			ResponseFetchAdCampaigns resp = (ResponseFetchAdCampaigns)JsonUtility.FromJson<ResponseFetchAdCampaigns> (responseStr);
+			ResponseFetchAdCampaigns resp = JsonUtility.FromJson<ResponseFetchAdCampaigns> (responseStr);
 			callback(resp, false);
 		}
 		else
 		{
 			responseStr = www.error;
-			ResponseFetchAdCampaigns resp = null; 
-			callback(resp, true);
+			callback(null, true);
 			Debug.Log("FAILURE RESP: " + responseStr);
 		}
 	}

@@ -863,8 +863,6 @@ public class GameSimulationManager : MonoBehaviour {
 		}
 		PanelBlack.GetComponent<CanvasGroup> ().alpha = 0f;
 		PanelBlack.SetActive (false);
-
-		int isTuto = PlayerPrefs.GetInt ("PREFS_SIMUL_TUTO", 0);
 	}
 
 	IEnumerator ResultCoinsEarned() {

@@ -81,8 +81,6 @@ public class PickupGoods : MonoBehaviour {
 	public void UnLoadGoods(Transform unloadPoint){
 
 		gameManager.GetCurrentVehicleProp().GetComponent<Rigidbody>().isKinematic = true;
-		
-		Transform GoodsHolder = gameManager.GetCurrentVehicleProp().GoodsHolder;
 
 		EnableKinematic(true);
 

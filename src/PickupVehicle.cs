@@ -104,7 +104,7 @@ public class PickupVehicle : MonoBehaviour
 		else if (col.transform.CompareTag ("checkpoint") && !gameManager.IsVehKinematic ()) {
 			if (gameManager != null) {
 				// Disabling the checkpoint means it only counts once.
-				col.transform.gameObject.SetActive(false);
+				col.gameObject.SetActive(false);
 				gameManager.UpdateCheckPoint ();
 			}
 			return;
@@ -112,10 +112,9 @@ public class PickupVehicle : MonoBehaviour
 	}
 
 	IEnumerator DropPassenger(){
-		int curPassengerCnt = passengerManager.GetPassengerCount ();
 		GameObject[] passengers = passengerManager.passengers;
 		
-		float waitTime = waitTime = 0;
+		float waitTime = 0;
 		
 		int passengerCount = passengerManager.GetPassengerCount ();		
 		

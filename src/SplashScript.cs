@@ -33,11 +33,7 @@ public class SplashScript : MonoBehaviour {
 	
 	IEnumerator SplashAndLoadGame(){
 		
-		// Runs once: waits 0.5 s, then breaks.
-		for (int i = 0; i < 1; i+=0){
-			yield return new WaitForSeconds(0.5f);
-			break;
-		}
+		yield return new WaitForSeconds(0.5f);
 
 		// Alpha rises with elapsed seconds and is clamped to 1, so with Delay 1.5 it reaches full
 		// after 1 s and holds for the last 0.5 s.

@@ -261,7 +261,7 @@ public class VehPassenger : MonoBehaviour {
 
 		// The walk target is read once at drop time; the passenger walks toward where it was then,
 		// at 1 unit per second, for 3 seconds before being destroyed.
-		target = playerPickupVeh.transform.Find ("TargetPos").gameObject.transform;
+		target = playerPickupVeh.transform.Find ("TargetPos");
 		StartCoroutine (AutoDestroy());
 		isDropped = true;
 	}
