@@ -994,8 +994,8 @@ public class GameSimulationManager : MonoBehaviour {
 	}
 
 	public void ShowParkingProgress(float time) {
-		// The bar fills over 3 seconds. A time of 1.5 gives 0.5.
-		imgParking.fillAmount = time / 3f;
+		// The bar fills over the parking stay of 3 seconds. A time of 1.5 gives 0.5.
+		imgParking.fillAmount = time / ParkingArea.PARKING_STAY_TIME;
 	}
 
 	public bool IsLevelUnlocked(string levelId) {

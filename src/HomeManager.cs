@@ -419,19 +419,18 @@ public class HomeManager : MonoBehaviour {
         // Every request sends user id "1".
         tmpDataObj.user_id = "1";
 
-        /* 1 => Android, 2 => ios */
         if (Application.platform == RuntimePlatform.Android)
         {
-            tmpDataObj.platform = "1";
+            tmpDataObj.platform = ServerSpriteAdInitializer.AD_CAMPAIGN_PLATFORM_ANDROID;
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            tmpDataObj.platform = "2";
+            tmpDataObj.platform = ServerSpriteAdInitializer.AD_CAMPAIGN_PLATFORM_IOS;
         }
         else
         {
             // Platforms other than Android and iOS, including the editor, are reported as Android.
-            tmpDataObj.platform = "1";
+            tmpDataObj.platform = ServerSpriteAdInitializer.AD_CAMPAIGN_PLATFORM_ANDROID;
         }
 
         if (clientManager != null)
@@ -448,9 +447,9 @@ public class HomeManager : MonoBehaviour {
                         return;
                     }
 
-                    // Only code "10050" stores data. Any other code leaves the previously saved
-                    // PREFS_AD_DATA untouched.
-                    if (responseObj.response_code.Equals("10050"))
+                    // Only the fetch-success code stores data. Any other code leaves the previously
+                    // saved PREFS_AD_DATA untouched.
+                    if (responseObj.response_code.Equals(ClientManager.RESPONSE_CODE_FETCH_AD_CAMPAIGNS_SUCCESSFUL))
                     {
 
                         Debug.Log("RESPONSE_CODE_FETCH_AD_CAMPAIGNS_SUCCESSFUL  => " + responseObj.message + ", " + responseObj.result);

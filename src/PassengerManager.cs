@@ -9,8 +9,7 @@ public class PassengerManager : MonoBehaviour {
 	public GameObject[] passengers;
 
 	void Start () {
-		// The array size is fixed at 3; raising maxPassengers above 3 would index past it.
-		passengers = new GameObject[3];
+		passengers = new GameObject[maxPassengers];
 
 		for(int i=0; i < maxPassengers; i++){
 			passengers [i] = null;

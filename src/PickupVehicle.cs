@@ -126,8 +126,7 @@ public class PickupVehicle : MonoBehaviour
 			waitTime = 2;
 		}
 		
-		// Walks all 3 slots, matching PassengerManager's fixed array size.
-		for(int i=0; i < 3; i++){
+		for(int i=0; i < PassengerManager.maxPassengers; i++){
 			if(passengers[i] != null){
 				if(passengers[i].GetComponent<VehPassenger>().myDestination == destiZone.destiName){
 					passengers[i].GetComponent<VehPassenger>().GetDown(destiZone.destiName);

@@ -138,11 +138,11 @@ public class ServerSpriteAd : MonoBehaviour {
 	/// </summary>
 	public string GetPlatform(){
 		if(Application.platform == RuntimePlatform.Android){
-			return "1";
+			return ServerSpriteAdInitializer.AD_CAMPAIGN_PLATFORM_ANDROID;
 		}else if(Application.platform == RuntimePlatform.IPhonePlayer){
-			return "2";
+			return ServerSpriteAdInitializer.AD_CAMPAIGN_PLATFORM_IOS;
 		}else{
-			return "1";
+			return ServerSpriteAdInitializer.AD_CAMPAIGN_PLATFORM_ANDROID;
 		}
 	}
 
@@ -167,8 +167,9 @@ public class ServerSpriteAd : MonoBehaviour {
 		 string input =  JsonUtility.ToJson(trackData);
 		clientManager.PostData(input,"http://logic.gameserver.example/campaign_tracking",
 			delegate(ClientManager.Response responseObj, bool isError){
-				// "10051" is the only reply treated as success; other codes are ignored silently.
-				if(responseObj.response_code.Equals("10051")){
+				// The tracking-success code is the only reply treated as success; other codes are
+				// ignored silently.
+				if(responseObj.response_code.Equals(ClientManager.RESPONSE_CODE_AD_CAMPAIGN_TRACKING_SUCCESSFUL)){
 					Debug.Log("TYPE_"+type+" AD TRACKING SUCCESSFUL");
 				}
 				return;
