@@ -18,7 +18,7 @@ public class ServerSpriteAdInitializer : MonoBehaviour {
 	private string usrname=string.Empty;
 	private ClientManager.ResponseFetchAdCampaigns responseObj;
 	private ClientManager.ResponseFetchAdCampaignsResult[] results;
-	private bool Internet=false;
+	private bool isInternetAvailable=false;
 	private GameObject plugObj;
 	private GameObject clientObj;
 	private bool isIndianUser=false;
@@ -42,7 +42,7 @@ public class ServerSpriteAdInitializer : MonoBehaviour {
 	void Start (){
 		// Connectivity is probed once here; every later Init reuses this result.
 		if(IsInternetConnected()){
-			Internet=true;
+			isInternetAvailable=true;
 		}
 		StartCoroutine(StartAfterDelay());
 	}
@@ -80,7 +80,7 @@ public class ServerSpriteAdInitializer : MonoBehaviour {
 			ad.gameObject.SetActive(true);
 		}
 		// Runs after the visibility rules so offline hiding overrides them.
-		if(ad.HideIfNoInternet()&&(!Internet)){
+		if(ad.HideIfNoInternet()&&(!isInternetAvailable)){
 			ad.gameObject.SetActive(false);
 		}
 
@@ -94,7 +94,7 @@ public class ServerSpriteAdInitializer : MonoBehaviour {
 		
 		// Get the img URL from ad unit name
 		string adUrl =GetImgURLForUnitName(ad.adUnitname);
-		if(adUrl.Length==0 || !Internet){
+		if(adUrl.Length==0 || !isInternetAvailable){
 			return;
 		}
 
